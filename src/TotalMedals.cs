@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class TotalMedals : MonoBehaviour 
+{
+    public TextMesh medals;
+
+    void Start() 
+    {
+        medals.text = Persistence.GetTotalUnlockedFeathers().ToString();
+    }
+}
