@@ -21,7 +21,7 @@ public class CarrotGate : MonoBehaviour
 
 	float timer = 0;
 	Vector3 originalPos;
-	GameState state = GameState.Closed;
+	GateState state = GateState.Closed;
 	
 	private void Start()
 	{
@@ -32,7 +32,7 @@ public class CarrotGate : MonoBehaviour
         timer = openTime;
 		
 		// The field is assigned directly to bypass the setter and its spring target.
-		if (startOpen) state = GameState.Open;
+		if (startOpen) state = GateState.Open;
 	}
 	
 	private void Update()
@@ -58,7 +58,7 @@ public class CarrotGate : MonoBehaviour
 		if (timer <= openTime)
 		{
 			float t = timer / openTime;
-			if (state == GameState.Closed)
+			if (state == GateState.Closed)
 				t = 1 - t;
 			
 			float y = MathUtils.Ease3(t) * yDistanceOnOpen;
@@ -73,14 +73,14 @@ public class CarrotGate : MonoBehaviour
 		}
 	}
 	
-	private GameState State
+	private GateState State
 	{
 		get { return state; }
 		set { 
             // Setting the same state leaves the timer and spring untouched.
             if (state == value) return;
 			
-            if (value == GameState.Open)
+            if (value == GateState.Open)
             {
                 spring.Target = new Vector3(scaleWhenOpen, 1, scaleWhenOpen);
             } 
@@ -97,7 +97,7 @@ public class CarrotGate : MonoBehaviour
 	
 	private void OnAction(ActionType a)
 	{
-        State = State == GameState.Open ? GameState.Closed : GameState.Open;
+        State = State == GateState.Open ? GateState.Closed : GateState.Open;
 		
         if (showInterest)
         {

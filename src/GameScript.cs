@@ -75,7 +75,7 @@ public class GameScript: MonoBehaviour
 		
 		levelSetup = transform.parent.gameObject.GetComponent<LevelSetup>();
 		
-		hole = GameObject.FindGameObjectWithTag("Hole").transform;
+		Hole = hole = GameObject.FindGameObjectWithTag("Hole").transform;
 	}
 	
 	/// <summary>

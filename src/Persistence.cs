@@ -562,7 +562,7 @@ public class Persistence
 					}
 					break;
 				case ShopItemDatabase.ShopItemType.UnlockInLevels:
-					for (int i = 0; i < AppConfig.NUM_ITEM_LEVELS; ++i)
+					for (int i = 1; i <= AppConfig.NUM_ITEM_LEVELS; ++i)
 					{
 						if (Persistence.IsShopItemUnlocked(item.uniqueIdentifier + i))
 						{

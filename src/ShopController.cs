@@ -54,7 +54,7 @@ public class ShopController : MonoBehaviour
 			
 			if (focusItem != null)
 			{
-				if (focusItem.type == ShopItemDatabase.ShopItemType.UnlockOnPurchase)
+				if (focusItem.type == ShopItemDatabase.ShopItemType.Skin)
 				{
 					ShowTab1WithFocusItem(focusItem);
 				}

@@ -82,7 +82,7 @@ public class Trigger : MonoBehaviour
 			// time.
 			if (cooldown <= 0)
 			{
-				FireAction(ActionType.Default);
+				FireAction(actionType);
 				numTimesTriggered++;
 				// Two seconds, so bouncing on the plate doesn't fire repeatedly.
 				cooldown = 2;

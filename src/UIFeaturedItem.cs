@@ -82,7 +82,7 @@ public class UIFeaturedItem : MonoBehaviour
 		ShopItemDatabase.ShopItemType type = item.type;
 		switch(type)
 		{
-		case ShopItemDatabase.ShopItemType.UnlockOnPurchase:
+		case ShopItemDatabase.ShopItemType.Skin:
 			egg.SetSkin(item.uniqueIdentifier);
 			icon.SetActiveRecursively(false);
 			egg.gameObject.SetActiveRecursively(true);
