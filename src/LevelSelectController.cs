@@ -22,6 +22,7 @@ public class LevelSelectController : MonoBehaviour {
 		DataScript.TierInfo tierInfo = DataScript.GetTierInfo(tierIndex);
 		for(int i = 0; i < tierInfo.levels.Count; i++) {
 			LevelButton instance = (LevelButton)Object.Instantiate(levelButtonPrefab);
+			instance.gameObject.SetActiveRecursively(true);
 
 			// Centres the grid on the origin, e.g. 4 rows give an offset of -1.5.
 			Vector2 buttonOffset = new Vector2((rows-1) * -0.5f, (columns-1) * -0.5f);

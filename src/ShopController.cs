@@ -260,6 +260,7 @@ public class ShopController : MonoBehaviour
 	void CreateUIShopItem(int index, ShopItemDatabase.ShopItem shopItem, StoreKitProduct storeKitProduct)
 	{
 		UIShopItem item = (UIShopItem)Instantiate(shopItemPrefab);
+		item.gameObject.SetActiveRecursively(true);
 		item.shopController = this;
 		item.Build(shopItem, storeKitProduct);
 		PlaceShopItem(index, item.transform);

@@ -48,6 +48,7 @@ public class TierSelectController : MonoBehaviour
             if (i < DataScript.Tiers.Count)
             { 
                 TierSheet newPic = (TierSheet)Instantiate(tierPicturePrefab);
+                newPic.gameObject.SetActiveRecursively(true);
 
                 newPic.controller = this;
                 newPic.transform.parent = scrollingRoot;

@@ -25,9 +25,21 @@ static class World
 		Scenes.Install();
 	}
 
-	public static DirectorScript Boot()
+	public static DirectorScript Boot(bool menus = false)
 	{
 		Fresh();
+		if (menus)
+		{
+			Menus.Install();
+		}
+		return Start();
+	}
+
+	/// <summary>
+	/// Loads the first scene, keeping what PlayerPrefs and the server hold.
+	/// </summary>
+	public static DirectorScript Start()
+	{
 		Application.LoadLevel(Scenes.MainMenu);
 		Assert.True(Host.StepUntil(() => DirectorScript.Instance != null && !DirectorScript.Instance.IsLoadingScene));
 		return DirectorScript.Instance;
@@ -43,6 +55,35 @@ static class World
 		Host.Tap(new Vector2(240, 160));
 		EngineHost.Step(120, Host.Frame);
 		return (SinglePlayerLogic)GameScript.Instance;
+	}
+
+	/// <summary>
+	/// Asks for a scene change and steps until it is loaded and faded in.
+	/// </summary>
+	public static void Goto(System.Action ask, string scene)
+	{
+		ask();
+		Assert.True(Host.StepUntil(() => Application.loadedLevelName == scene && !DirectorScript.Instance.IsLoadingScene), "never reached " + scene);
+		EngineHost.Step(30, Host.Frame);
+	}
+
+	/// <summary>
+	/// What the game prints while it runs the action (stand-ins and logs).
+	/// </summary>
+	public static string Printed(System.Action action)
+	{
+		System.IO.TextWriter previous = Console.Out;
+		System.IO.StringWriter output = new System.IO.StringWriter();
+		Console.SetOut(output);
+		try
+		{
+			action();
+		}
+		finally
+		{
+			Console.SetOut(previous);
+		}
+		return output.ToString();
 	}
 
 	public static T Find<T>() where T : UnityEngine.Object
