@@ -20,12 +20,15 @@ public class MechanismTests
 		GameObject tube = Node("Tube", Vector3.zero);
 		TeleportScript tubeScript = tube.AddComponent<TeleportScript>();
 		tubeScript.enabled = false;
+		GameObject gateObject = Node("CarrotGate", new Vector3(5, 0, 3));
+		CarrotGate gate = gateObject.AddComponent<CarrotGate>();
+		gate.gate = Scenes.Node("Gate", gateObject).transform;
 		GameObject plate = Node("Plate", new Vector3(3, 0, 0));
 		Trigger trigger = plate.AddComponent<Trigger>();
 		trigger.plateOn = Scenes.Node("On", plate).transform;
 		trigger.plateOff = Scenes.Node("Off", plate).transform;
-		trigger.receivers = new List<GameObject> { sparks, tube };
-		trigger.sequenceDelay = new List<float> { 0, 0.5f };
+		trigger.receivers = new List<GameObject> { sparks, tube, gateObject };
+		trigger.sequenceDelay = new List<float> { 0, 0.5f, 0 };
 		trigger.actionType = ActionType.State1;
 		EngineHost.Step(1, Host.Frame);
 		Assert.False(emitter.emit);
@@ -37,6 +40,7 @@ public class MechanismTests
 		Assert.False(tubeScript.enabled);
 		EngineHost.Step(40, Host.Frame);
 		Assert.True(tubeScript.enabled);
+		Assert.InRange(gate.gate.position.y, -4, -3.9f);
 
 		emitter.emit = false;
 		plate.SendMessage("OnTriggerEnter", ball.collider);
