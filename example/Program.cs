@@ -28,7 +28,7 @@ public static class Program
 		Host.Shoot(ball, 60);
 		Say("Shot 1: velocity " + ball.rigidbody.velocity + ", shots " + game.ShotsUsed + ", points " + game.PointsAsResource);
 		Host.Roll(ball.rigidbody, 0.5f);
-		ball.SendMessage("OnCollisionEnter", new Collision(GameObject.FindWithTag("Wall").collider, new ContactPoint(ball.transform.position, Vector3.left)));
+		ball.SendMessage("OnCollisionEnter", new Collision(GameObject.FindWithTag("Wall").GetComponent<Collider>(), new ContactPoint(ball.transform.position, Vector3.left)));
 		Say("Rolled to " + ball.transform.position + " and bounced off a wall: points " + game.PointsAsResource);
 		Host.StopBall(ball);
 		Say("Ball stopped: ready for shot " + ball.IsReadyForShot + ", points " + game.PointsAsResource);

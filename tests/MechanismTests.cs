@@ -106,7 +106,7 @@ public class MechanismTests
 		Assert.Same(key, padlock.holdingKey);
 		EngineHost.Step(70, Host.Frame);
 		Assert.True(key == null);
-		Assert.True(lockObject.audio.isPlaying);
+		Assert.True(lockObject.GetComponent<AudioSource>().isPlaying);
 	}
 
 	[Fact]

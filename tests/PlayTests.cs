@@ -61,7 +61,7 @@ public class PlayTests
 		Host.Roll(ball.rigidbody, 0.5f);
 		int rolled = game.PointsAsResource - 1950;
 		Assert.InRange(rolled, 8, 30);
-		ball.SendMessage("OnCollisionEnter", new Collision(Wall.collider, new ContactPoint(ball.transform.position, Vector3.left)));
+		ball.SendMessage("OnCollisionEnter", new Collision(Wall.GetComponent<Collider>(), new ContactPoint(ball.transform.position, Vector3.left)));
 		Assert.Equal(1950 + rolled + 25, game.PointsAsResource);
 
 		Host.StopBall(ball);

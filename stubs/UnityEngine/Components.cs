@@ -258,14 +258,8 @@ namespace UnityEngine
 			case ForceMode.Impulse:
 				velocity += force / mass;
 				break;
-			case ForceMode.Force:
-				velocity += force * Time.fixedDeltaTime / mass;
-				break;
-			case ForceMode.Acceleration:
-				velocity += force * Time.fixedDeltaTime;
-				break;
 			default:
-				velocity += force;
+				velocity += force * Time.fixedDeltaTime / mass;
 				break;
 			}
 		}
@@ -289,10 +283,7 @@ namespace UnityEngine
 		public bool IsSleeping () { return sleeping; }
 	}
 
-	public sealed class AudioClip : Object
-	{
-		public float length = 1;
-	}
+	public sealed class AudioClip : Object { }
 
 	public sealed class AudioSource : Behaviour
 	{
@@ -317,7 +308,7 @@ namespace UnityEngine
 	public sealed class Animation : Behaviour
 	{
 		Dictionary<string, AnimationState> states = new Dictionary<string, AnimationState> ();
-		public string clip = "default";
+		string clip = "default";
 		float playEnd = float.NegativeInfinity;
 
 		public AnimationState this[string name] {
@@ -356,7 +347,7 @@ namespace UnityEngine
 
 		public Material () { }
 
-		public Material (Material source)
+		internal Material (Material source)
 		{
 			name = source.name;
 			color = source.color;
@@ -367,7 +358,6 @@ namespace UnityEngine
 		public void SetTexture (string propertyName, Texture texture) { properties[propertyName] = texture; }
 		public void SetTextureOffset (string propertyName, Vector2 offset) { properties[propertyName + "_Offset"] = offset; }
 		public void SetTextureScale (string propertyName, Vector2 scale) { properties[propertyName + "_Scale"] = scale; }
-		public Color GetColor (string propertyName) { object c; return properties.TryGetValue (propertyName, out c) ? (Color)c : Color.white; }
 	}
 
 	public class Renderer : Component
@@ -424,7 +414,6 @@ namespace UnityEngine
 	public struct JointMotor
 	{
 		public float targetVelocity;
-		public float force;
 	}
 
 	public class Joint : Component { }
@@ -439,7 +428,7 @@ namespace UnityEngine
 		public bool emit = true;
 		public float minEmission;
 		public float maxEmission;
-		public int particleCount;
+		internal int particleCount;
 		public void Emit (int count) { particleCount += count; }
 	}
 }

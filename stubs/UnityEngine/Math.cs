@@ -13,7 +13,6 @@ namespace UnityEngine
 		public static bool operator == (Vector2 a, Vector2 b) { return a.x == b.x && a.y == b.y; }
 		public static bool operator != (Vector2 a, Vector2 b) { return !(a == b); }
 		public static implicit operator Vector3 (Vector2 v) { return new Vector3 (v.x, v.y, 0); }
-		public static implicit operator Vector2 (Vector3 v) { return new Vector2 (v.x, v.y); }
 		public override bool Equals (object o) { return o is Vector2 && this == (Vector2)o; }
 		public override int GetHashCode () { return x.GetHashCode () ^ y.GetHashCode () << 2; }
 		public override string ToString () { return string.Format ("({0:F1}, {1:F1})", x, y); }
@@ -25,10 +24,10 @@ namespace UnityEngine
 		public Vector3 (float x, float y, float z) { this.x = x; this.y = y; this.z = z; }
 		public Vector3 (float x, float y) { this.x = x; this.y = y; this.z = 0; }
 		public static Vector3 zero { get { return new Vector3 (0, 0, 0); } }
-		public static Vector3 one { get { return new Vector3 (1, 1, 1); } }
+		internal static Vector3 one { get { return new Vector3 (1, 1, 1); } }
 		public static Vector3 up { get { return new Vector3 (0, 1, 0); } }
 		public static Vector3 forward { get { return new Vector3 (0, 0, 1); } }
-		public static Vector3 right { get { return new Vector3 (1, 0, 0); } }
+		internal static Vector3 right { get { return new Vector3 (1, 0, 0); } }
 		public static Vector3 left { get { return new Vector3 (-1, 0, 0); } }
 		public float magnitude { get { return (float)Math.Sqrt (x * x + y * y + z * z); } }
 		public float sqrMagnitude { get { return x * x + y * y + z * z; } }
@@ -52,7 +51,6 @@ namespace UnityEngine
 		public static Vector3 Scale (Vector3 a, Vector3 b) { return new Vector3 (a.x * b.x, a.y * b.y, a.z * b.z); }
 		public static Vector3 Lerp (Vector3 a, Vector3 b, float t) { return a + (b - a) * Mathf.Clamp01 (t); }
 		public static Vector3 Reflect (Vector3 dir, Vector3 normal) { return dir - 2 * Dot (dir, normal) * normal; }
-		public static float Distance (Vector3 a, Vector3 b) { return (a - b).magnitude; }
 		public override bool Equals (object o) { return o is Vector3 && this == (Vector3)o; }
 		public override int GetHashCode () { return x.GetHashCode () ^ y.GetHashCode () << 2 ^ z.GetHashCode () >> 2; }
 		public override string ToString () { return string.Format ("({0:F1}, {1:F1}, {2:F1})", x, y, z); }
@@ -122,7 +120,7 @@ namespace UnityEngine
 			return a >= 359.9999f ? 0 : a;
 		}
 
-		public static Quaternion Inverse (Quaternion q) { return new Quaternion (-q.x, -q.y, -q.z, q.w); }
+		internal static Quaternion Inverse (Quaternion q) { return new Quaternion (-q.x, -q.y, -q.z, q.w); }
 
 		public static Quaternion LookRotation (Vector3 forward) { return LookRotation (forward, Vector3.up); }
 
@@ -162,9 +160,9 @@ namespace UnityEngine
 
 		public void SetLookRotation (Vector3 view) { this = LookRotation (view); }
 
-		public static float Dot (Quaternion a, Quaternion b) { return a.x * b.x + a.y * b.y + a.z * b.z + a.w * b.w; }
+		internal static float Dot (Quaternion a, Quaternion b) { return a.x * b.x + a.y * b.y + a.z * b.z + a.w * b.w; }
 
-		public static float Angle (Quaternion a, Quaternion b)
+		internal static float Angle (Quaternion a, Quaternion b)
 		{
 			float d = Math.Min (Math.Abs (Dot (a, b)), 1f);
 			return (float)(Math.Acos (d) * 2 * Mathf.Rad2Deg);
@@ -230,7 +228,7 @@ namespace UnityEngine
 	{
 		public const float PI = (float)Math.PI;
 		public const float Infinity = float.PositiveInfinity;
-		public const float Deg2Rad = PI / 180f;
+		internal const float Deg2Rad = PI / 180f;
 		public const float Rad2Deg = 180f / PI;
 		public static float Abs (float f) { return Math.Abs (f); }
 		public static float Sin (float f) { return (float)Math.Sin (f); }
@@ -246,7 +244,7 @@ namespace UnityEngine
 		public static int Min (int a, int b) { return a < b ? a : b; }
 		public static int Max (int a, int b) { return a > b ? a : b; }
 		public static int Clamp (int v, int min, int max) { return v < min ? min : v > max ? max : v; }
-		public static float Clamp (float v, float min, float max) { return v < min ? min : v > max ? max : v; }
+		internal static float Clamp (float v, float min, float max) { return v < min ? min : v > max ? max : v; }
 		public static float Clamp01 (float v) { return Clamp (v, 0f, 1f); }
 		public static float Lerp (float a, float b, float t) { return a + (b - a) * Clamp01 (t); }
 		public static float Repeat (float t, float length) { return t - (float)Math.Floor (t / length) * length; }
@@ -281,13 +279,14 @@ namespace UnityEngine
 		Vector3 dir;
 		public Ray (Vector3 origin, Vector3 direction) { this.origin = origin; dir = direction.normalized; }
 		public Vector3 direction { get { return dir; } set { dir = value.normalized; } }
-		public Vector3 GetPoint (float distance) { return origin + dir * distance; }
+		internal Vector3 GetPoint (float distance) { return origin + dir * distance; }
 	}
 
 	public struct Bounds
 	{
-		public Vector3 center, size;
-		public Bounds (Vector3 center, Vector3 size) { this.center = center; this.size = size; }
+		public Vector3 center;
+		internal Vector3 size;
+		internal Bounds (Vector3 center, Vector3 size) { this.center = center; this.size = size; }
 	}
 
 	public struct Rect
@@ -298,8 +297,8 @@ namespace UnityEngine
 
 	public struct Matrix4x4
 	{
-		public Vector3 position, scale;
-		public Quaternion rotation;
+		internal Vector3 position, scale;
+		internal Quaternion rotation;
 		public static Matrix4x4 TRS (Vector3 pos, Quaternion q, Vector3 s) { return new Matrix4x4 { position = pos, rotation = q, scale = s }; }
 	}
 

@@ -61,8 +61,6 @@ namespace UnityEngine
 		public string tag = "Untagged";
 		public int layer;
 
-		public GameObject () : this ("New Game Object") { }
-
 		public GameObject (string name)
 		{
 			this.name = name;
@@ -87,7 +85,7 @@ namespace UnityEngine
 
 		public T AddComponent<T> () where T : Component { return (T)AddComponent (typeof(T)); }
 
-		public Component AddComponent (Type type)
+		internal Component AddComponent (Type type)
 		{
 			Component c = (Component)Activator.CreateInstance (type);
 			c.gameObject = this;
@@ -98,7 +96,7 @@ namespace UnityEngine
 
 		public T GetComponent<T> () where T : Component { return (T)GetComponent (typeof(T)); }
 
-		public Component GetComponent (Type type)
+		internal Component GetComponent (Type type)
 		{
 			foreach (Component c in components) {
 				if (type.IsInstanceOfType (c)) {
@@ -134,8 +132,8 @@ namespace UnityEngine
 		public Light light { get { return GetComponent<Light> (); } }
 		public Renderer renderer { get { return GetComponent<Renderer> (); } }
 		public Rigidbody rigidbody { get { return GetComponent<Rigidbody> (); } }
-		public AudioSource audio { get { return GetComponent<AudioSource> (); } }
-		public Collider collider { get { return GetComponent<Collider> (); } }
+		internal AudioSource audio { get { return GetComponent<AudioSource> (); } }
+		internal Collider collider { get { return GetComponent<Collider> (); } }
 
 		public void SendMessage (string methodName) { Engine.Send (this, methodName, null, false, SendMessageOptions.RequireReceiver); }
 
@@ -181,16 +179,12 @@ namespace UnityEngine
 		public string tag { get { return gameObject.tag; } set { gameObject.tag = value; } }
 
 		public T GetComponent<T> () where T : Component { return gameObject.GetComponent<T> (); }
-		public Component GetComponent (Type type) { return gameObject.GetComponent (type); }
-		public T[] GetComponents<T> () where T : Component { return gameObject.GetComponents<T> (); }
 
 		public AudioSource audio { get { return gameObject.audio; } }
 		public Camera camera { get { return gameObject.camera; } }
 		public Collider collider { get { return gameObject.collider; } }
 		public Renderer renderer { get { return gameObject.renderer; } }
 		public Rigidbody rigidbody { get { return gameObject.rigidbody; } }
-		public Animation animation { get { return gameObject.animation; } }
-		public Light light { get { return gameObject.light; } }
 		public GUIText guiText { get { return GetComponent<GUIText> (); } }
 		public GUITexture guiTexture { get { return GetComponent<GUITexture> (); } }
 
@@ -264,11 +258,11 @@ namespace UnityEngine
 
 		public Vector3 lossyScale { get { return parentTransform == null ? localScale : Vector3.Scale (parentTransform.lossyScale, localScale); } }
 
-		public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler (value); } }
+		internal Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler (value); } }
 
-		public Vector3 TransformPoint (Vector3 p) { return position + rotation * Vector3.Scale (lossyScale, p); }
+		internal Vector3 TransformPoint (Vector3 p) { return position + rotation * Vector3.Scale (lossyScale, p); }
 
-		public Vector3 InverseTransformPoint (Vector3 p)
+		internal Vector3 InverseTransformPoint (Vector3 p)
 		{
 			Vector3 local = Quaternion.Inverse (rotation) * (p - position);
 			Vector3 s = lossyScale;

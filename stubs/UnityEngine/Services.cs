@@ -13,8 +13,8 @@ namespace UnityEngine
 	public enum SystemLanguage { English }
 	public enum DeviceType { Unknown, Handheld, Console, Desktop }
 	public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
-	public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
-	public enum ForceMode { Force, Acceleration, Impulse, VelocityChange }
+	public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleRight, LowerLeft, LowerCenter, LowerRight }
+	public enum ForceMode { Force, Impulse }
 
 	public static class Application
 	{
