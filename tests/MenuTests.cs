@@ -166,14 +166,14 @@ public class MenuTests
 		Assert.Contains("market://details?id=com.talmerix.eggpunch", World.Printed(() => dialog.SendMessage("Confirm")));
 
 		TierSheet[] sheets = (TierSheet[])Object.FindObjectsOfType(typeof(TierSheet));
-		controllerSnapTo(1);
+		SwipeTo(1);
 		EngineHost.Step(2, Host.Frame);
 		sheets[1].SendMessage("Tapped");
 		Assert.Equal("World Locked", World.Find<UITextDialog>().headline.text);
 		Assert.Equal("TierSelect", Application.loadedLevelName);
 	}
 
-	static void controllerSnapTo(int index)
+	static void SwipeTo(int index)
 	{
 		Host.Touch(TouchPhase.Began, new Vector2(400, 160));
 		for (int i = 0; i < index; i++)
@@ -193,17 +193,17 @@ public class MenuTests
 		DirectorScript director = World.Start();
 		World.Goto(director.ShowTierSelect, "TierSelect");
 		TierSheet sheet = ((TierSheet[])Object.FindObjectsOfType(typeof(TierSheet)))[1];
-		controllerSnapTo(1);
+		SwipeTo(1);
 
 		sheet.SendMessage("Tapped");
 		Assert.Equal("Not enough feathers !", World.Find<UITextDialog>().text.text);
 		Persistence.UpdateUnlockedFeathers(new List<int>(Range(1, 25)));
 		Persistence.SetFeatherSuitPartPending(false);
 		sheet.SendMessage("Tapped");
-		Assert.Equal("Get Coins", LastDialog().confirmButtonText.text);
+		Assert.Equal("Get Coins", World.LastDialog().confirmButtonText.text);
 		Persistence.SetMoney(600);
 		sheet.SendMessage("Tapped");
-		UITextDialog buy = LastDialog();
+		UITextDialog buy = World.LastDialog();
 		Assert.Equal("Use 500 coins ?", buy.text.text);
 		buy.SendMessage("Confirm");
 		Assert.False(Persistence.IsTierLocked(1));
@@ -218,12 +218,6 @@ public class MenuTests
 		{
 			yield return from + i;
 		}
-	}
-
-	static UITextDialog LastDialog()
-	{
-		UITextDialog[] dialogs = (UITextDialog[])Object.FindObjectsOfType(typeof(UITextDialog));
-		return dialogs[dialogs.Length - 1];
 	}
 
 	[Fact]

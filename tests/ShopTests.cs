@@ -9,12 +9,6 @@ public class ShopTests
 		return new List<UIShopItem>((UIShopItem[])Object.FindObjectsOfType(typeof(UIShopItem)));
 	}
 
-	static UITextDialog Dialog()
-	{
-		UITextDialog[] dialogs = (UITextDialog[])Object.FindObjectsOfType(typeof(UITextDialog));
-		return dialogs[dialogs.Length - 1];
-	}
-
 	[Fact]
 	public void SkinsAreSortedBoughtEquippedAndUpgradesBuyTheirNextLevel()
 	{
@@ -26,8 +20,8 @@ public class ShopTests
 		Assert.Equal("150", skins[0].price.text);
 
 		skins[0].SendMessage("Tapped");
-		Assert.Equal("Buy item?", Dialog().headline.text);
-		Dialog().SendMessage("Confirm");
+		Assert.Equal("Buy item?", World.LastDialog().headline.text);
+		World.LastDialog().SendMessage("Confirm");
 		Assert.Equal(250, Persistence.GetMoney());
 		Assert.True(Persistence.IsShopItemUnlocked("skin_dots"));
 		Assert.True(Persistence.IsSkinEquipped("skin_dots"));
@@ -39,8 +33,8 @@ public class ShopTests
 		Assert.True(Persistence.IsSkinEquipped("skin_dots"));
 
 		skins[2].SendMessage("Tapped");
-		Assert.Equal("Need more coins!", Dialog().headline.text);
-		Dialog().SendMessage("Confirm");
+		Assert.Equal("Need more coins!", World.LastDialog().headline.text);
+		World.LastDialog().SendMessage("Confirm");
 		EngineHost.Step(150, Host.Frame);
 		Assert.Equal(new[] { "500 Coins", "2500 Coins" }, Items().ConvertAll(i => i.title.text).ToArray());
 
@@ -49,7 +43,7 @@ public class ShopTests
 		EngineHost.Step(2, Host.Frame);
 		UIShopItem power = Items().Find(i => i.title.text == "powershot");
 		power.SendMessage("Tapped");
-		Dialog().SendMessage("Confirm");
+		World.LastDialog().SendMessage("Confirm");
 		Assert.Equal(150, Persistence.GetMoney());
 		Assert.Equal(1, Persistence.GetShopItemLevel("powershot", AppConfig.NUM_ITEM_LEVELS));
 		Assert.Equal("200", power.price.text);

@@ -86,6 +86,15 @@ static class World
 		return output.ToString();
 	}
 
+	/// <summary>
+	/// The text dialog opened last.
+	/// </summary>
+	public static UITextDialog LastDialog()
+	{
+		UITextDialog[] dialogs = (UITextDialog[])UnityEngine.Object.FindObjectsOfType(typeof(UITextDialog));
+		return dialogs[dialogs.Length - 1];
+	}
+
 	public static T Find<T>() where T : UnityEngine.Object
 	{
 		UnityEngine.Object[] found = UnityEngine.Object.FindObjectsOfType(typeof(T));
