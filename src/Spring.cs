@@ -16,7 +16,7 @@ public class Spring
 	float velocity;
 
 	public float Value { get { return value; } }
-	public float Target { get { return target; } set { target = value; } }
+	public float Target { set { target = value; } }
 
 	/// <summary>
 	/// How far from rest: the amplitude left in the displacement and the speed.
@@ -66,7 +66,7 @@ public class VectorSpring
 
 	public Vector3 Value { get { return value; } set { this.value = value; } }
 	public Vector3 Target { get { return target; } set { target = value; } }
-	public Vector3 Velocity { get { return velocity; } set { velocity = value; } }
+	public Vector3 Velocity { set { velocity = value; } }
 
 	public float Strain
 	{
