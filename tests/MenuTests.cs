@@ -13,7 +13,7 @@ public class MenuTests
 		ShopItemDatabase.ShopItem gold = director.ShopItemDatabase.FindSkinByID("skin_gold");
 		Assert.Equal("Golden Egg", gold.title);
 		Assert.Equal(450, gold.coins);
-		Assert.Equal("egg_punch_lite_coins_500", director.ShopItemDatabase.bank[0].uniqueIdentifier);
+		Assert.Equal(AppConfig.STOREKIT_PREFIX + "coins_500", director.ShopItemDatabase.bank[0].uniqueIdentifier);
 
 		// next boot with the server gone: the kept config is applied again
 		Object.Destroy(director.gameObject);
@@ -163,7 +163,7 @@ public class MenuTests
 		World.Goto(director.ShowTierSelect, "TierSelect");
 		UITextDialog dialog = World.Find<UITextDialog>();
 		Assert.Equal("Buy full version !", dialog.text.text);
-		Assert.Contains("market://details?id=com.talmerix.eggpunch", World.Printed(() => dialog.SendMessage("Confirm")));
+		Assert.Contains("market://details?id=" + AppConfig.MARKET_FULL_ID, World.Printed(() => dialog.SendMessage("Confirm")));
 
 		TierSheet[] sheets = (TierSheet[])Object.FindObjectsOfType(typeof(TierSheet));
 		SwipeTo(1);

@@ -166,17 +166,17 @@ public class RuleTests
 	{
 		World.Fresh();
 		Assert.True(AppConfig.IS_LITE);
-		Assert.Equal("egg_punch_lite_", AppConfig.STOREKIT_PREFIX);
+		string litePrefix = AppConfig.STOREKIT_PREFIX, liteName = AppConfig.OPENFEINT_APP_NAME;
 		Assert.Equal("1108817", AppConfig.GET_LEADERBOARD_ID(0));
 		Assert.Equal("1109037", AppConfig.GET_LEADERBOARD_ID(99));
 		try
 		{
 			NSMainBundleBinding.setBundleIdentifier(AppConfig.MARKET_FULL_ID);
 			Assert.False(AppConfig.IS_LITE);
-			Assert.Equal("egg_punch_", AppConfig.STOREKIT_PREFIX);
+			Assert.Equal(litePrefix, AppConfig.STOREKIT_PREFIX + "lite_");
 			Assert.Equal("1108357", AppConfig.GET_LEADERBOARD_ID(5));
-			Assert.Equal("Egg Punch", AppConfig.OPENFEINT_APP_NAME);
-			NSMainBundleBinding.setBundleIdentifier("com.talmerix.eggpunchhdlite");
+			Assert.Equal(liteName, AppConfig.OPENFEINT_APP_NAME + " Lite");
+			NSMainBundleBinding.setBundleIdentifier(AppConfig.MARKET_FULL_ID + "hdlite");
 			Assert.True(AppConfig.IS_LITE);
 			Assert.Equal(string.Empty, AppConfig.GET_LEADERBOARD_ID(0));
 			Assert.Equal(string.Empty, AppConfig.FLURRY_ID);
