@@ -42,17 +42,16 @@ namespace GameServer
 		void Serve ()
 		{
 			while (listener.IsListening) {
-				HttpListenerContext context;
 				try {
-					context = listener.GetContext ();
-				} catch (Exception) {
-					return;
+					HttpListenerContext context = listener.GetContext ();
+					string answer = Answer (context.Request);
+					byte[] body = Encoding.UTF8.GetBytes (answer);
+					context.Response.ContentType = answer.StartsWith ("{") ? "application/json" : "text/plain";
+					context.Response.OutputStream.Write (body, 0, body.Length);
+					context.Response.Close ();
+				} catch (Exception e) when (e is ObjectDisposedException || e is HttpListenerException) {
+					// Stop closed the listener, with or without a request in hand; the loop's test ends it.
 				}
-				string answer = Answer (context.Request);
-				byte[] body = Encoding.UTF8.GetBytes (answer);
-				context.Response.ContentType = answer.StartsWith ("{") ? "application/json" : "text/plain";
-				context.Response.OutputStream.Write (body, 0, body.Length);
-				context.Response.Close ();
 			}
 		}
 
