@@ -21,7 +21,7 @@ public static class Scenes
 	}
 
 	/// <summary>
-	/// The first scene holds the Director; a level scene holds its level. Other scenes are empty here.
+	/// The first scene holds the Director; a level scene holds its level; Menus builds the menu scenes.
 	/// </summary>
 	public static void Build(string name)
 	{
@@ -29,6 +29,7 @@ public static class Scenes
 		{
 			Object.Instantiate(DirectorPrefab);
 		}
+		Menus.Build(name);
 		if (DataScript.GetLevelInfo(name) != null)
 		{
 			BuildLevel(name);

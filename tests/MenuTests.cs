@@ -43,7 +43,7 @@ public class MenuTests
 	[Fact]
 	public void SceneFlowStacksScenesAndShowsTheLoadScreenBeforeALevel()
 	{
-		DirectorScript director = World.Boot(true);
+		DirectorScript director = World.Boot();
 		World.Goto(director.LoadShop, "Shop");
 		World.Goto(director.LoadFeatherSuit, "FeatherSuit");
 		World.Goto(director.FadeToPreviousScene, "Shop");
@@ -64,7 +64,6 @@ public class MenuTests
 	public void MainMenuShowsTheSkinAndButtonsAndOpensThePages()
 	{
 		World.Fresh();
-		Menus.Install();
 		Persistence.EquipSkin("skin_dots");
 		World.Start();
 		EngineHost.Step(2, Host.Frame);
@@ -80,7 +79,7 @@ public class MenuTests
 	[Fact]
 	public void NewsAreFetchedWrappedBrowsedAndOpened()
 	{
-		World.Boot(true);
+		World.Boot();
 		EngineHost.Step(2, Host.Frame);
 		MainMenuController menu = World.Find<MainMenuController>();
 		UINewsDialog dialog = menu.newsDialog;
@@ -107,7 +106,7 @@ public class MenuTests
 	[Fact]
 	public void StoryIntroFastForwardsTurnsPagesMovesTheCameraAndReturns()
 	{
-		DirectorScript director = World.Boot(true);
+		DirectorScript director = World.Boot();
 		World.Goto(director.ShowTierSelectOrIntro, "StoryIntro");
 		Assert.True(Persistence.HasIntroBeenSeen());
 		IntroController intro = World.Find<IntroController>();
@@ -132,7 +131,7 @@ public class MenuTests
 	[Fact]
 	public void TierSelectSwipesAndATapOnTierZeroOpensItsLevels()
 	{
-		DirectorScript director = World.Boot(true);
+		DirectorScript director = World.Boot();
 		World.Goto(director.ShowTierSelect, "TierSelect");
 		TierSelectController controller = World.Find<TierSelectController>();
 		TierSheet[] sheets = (TierSheet[])Object.FindObjectsOfType(typeof(TierSheet));
@@ -158,7 +157,7 @@ public class MenuTests
 	[Fact]
 	public void LiteEditionAsksToBuyTheFullVersionForOtherTiers()
 	{
-		DirectorScript director = World.Boot(true);
+		DirectorScript director = World.Boot();
 		TierSelectController.CompleteLite = true;
 		World.Goto(director.ShowTierSelect, "TierSelect");
 		UITextDialog dialog = World.Find<UITextDialog>();
@@ -187,7 +186,6 @@ public class MenuTests
 	public void FullEditionUnlocksATierWithFeathersAndCoins()
 	{
 		World.Fresh();
-		Menus.Install();
 		NSMainBundleBinding.setBundleIdentifier(AppConfig.MARKET_FULL_ID);
 		PlayerPrefs.SetInt("NewVersion", 0);
 		DirectorScript director = World.Start();
@@ -223,7 +221,7 @@ public class MenuTests
 	[Fact]
 	public void LevelSelectShowsLocksScoresMedalsAndOpensOnlyOpenLevels()
 	{
-		DirectorScript director = World.Boot(true);
+		DirectorScript director = World.Boot();
 		Persistence.ImproveLevelStats(0, 0, 1200, 2);
 		Persistence.UpdateUnlockedFeathers(new List<int> { 1, 2, 3, 4, 5 });
 		World.Goto(() => director.ShowLevelSelect(0), "LevelSelect");
@@ -251,7 +249,7 @@ public class MenuTests
 	[Fact]
 	public void FeatherSuitShowsPartsAndPaysAPendingRewardOnce()
 	{
-		DirectorScript director = World.Boot(true);
+		DirectorScript director = World.Boot();
 		Persistence.UpdateUnlockedFeathers(new List<int>(Range(1, 30)));
 		Assert.True(Persistence.IsNewFeatherSuitPartPending());
 		World.Goto(director.LoadFeatherSuit, "FeatherSuit");
@@ -271,7 +269,7 @@ public class MenuTests
 	[Fact]
 	public void OptionsTogglesFacebookAndTheServerRefusesTheUnlockCode()
 	{
-		DirectorScript director = World.Boot(true);
+		DirectorScript director = World.Boot();
 		World.Goto(director.LoadOptions, "Options");
 		OptionsController options = World.Find<OptionsController>();
 		TextMesh label = options.facebookOption.GetComponent<TextMesh>();

@@ -12,7 +12,7 @@ public class ShopTests
 	[Fact]
 	public void SkinsAreSortedBoughtEquippedAndUpgradesBuyTheirNextLevel()
 	{
-		DirectorScript director = World.Boot(true);
+		DirectorScript director = World.Boot();
 		Persistence.SetMoney(400);
 		World.Goto(director.LoadShop, "Shop");
 		List<UIShopItem> skins = Items();
@@ -52,7 +52,7 @@ public class ShopTests
 	[Fact]
 	public void CoinsTabPurchasesAreUnpaidNewsletterPaysAndPagesSwipe()
 	{
-		DirectorScript director = World.Boot(true);
+		DirectorScript director = World.Boot();
 		World.Goto(director.GotoBank, "Shop");
 		EngineHost.Step(150, Host.Frame);
 		List<UIShopItem> packs = Items();

@@ -25,13 +25,9 @@ static class World
 		Scenes.Install();
 	}
 
-	public static DirectorScript Boot(bool menus = false)
+	public static DirectorScript Boot()
 	{
 		Fresh();
-		if (menus)
-		{
-			Menus.Install();
-		}
 		return Start();
 	}
 

@@ -2,20 +2,11 @@ using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// The menu scenes, built the way example/Scenes builds the Director and the level: just the objects and
-/// fields that the menu scripts look up.
+/// The menu scenes, built the way Scenes builds the Director and the level: just the objects and
+/// fields that the menu scripts look up, and a button on each control they take a message from.
 /// </summary>
-static class Menus
+public static class Menus
 {
-	public static void Install()
-	{
-		EngineHost.SceneBuilder = name =>
-		{
-			Scenes.Build(name);
-			Build(name);
-		};
-	}
-
 	static GameObject Root(string name)
 	{
 		GameObject ui = Scenes.Node("UI Camera", null, new Vector3(0, 0, -10));
@@ -26,7 +17,7 @@ static class Menus
 		return Scenes.Node(name, null);
 	}
 
-	static void Build(string name)
+	public static void Build(string name)
 	{
 		switch (name)
 		{
