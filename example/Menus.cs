@@ -25,7 +25,7 @@ public static class Menus
 		case "TierSelect": TierSelect(); break;
 		case "LevelSelect": LevelSelect(); break;
 		case "Shop": Shop(); break;
-		case "Options": Root("Options").AddComponent<OptionsController>().facebookOption = Scenes.Text("Facebook", null).gameObject; break;
+		case "Options": Options(); break;
 		case "FeatherSuit": FeatherSuit(); break;
 		case "StoryIntro": Intro(); break;
 		}
@@ -36,15 +36,20 @@ public static class Menus
 		GameObject root = Root("MainMenu");
 		MainMenuController menu = root.AddComponent<MainMenuController>();
 		menu.character = Scenes.Character(root);
+		menu.character.useUICamera = true;
+		Scenes.Button("Play", root, "ShowTierSelectOrIntro", null, new Vector3(0, -8, 0));
+		Scenes.Button("Facebook", root, "Facebook", root, new Vector3(-20, -13, 0));
+		Scenes.Button("Twitter", root, "Twitter", root, new Vector3(-17, -13, 0));
+		Scenes.Button("News", root, "ShowNews", root, new Vector3(20, 12, 0));
 		menu.gameCenterButton = Scenes.Node("GameCenter", root);
 		menu.openFeintButton = Scenes.Node("OpenFeint", root);
-		menu.resetSign = Scenes.Node("Reset", root);
+		menu.resetSign = Scenes.Button("Reset", root, "ResetProgress", null, new Vector3(20, -13, 0)).gameObject;
 		menu.newsSign = Scenes.Node("NewsSign", root);
-		GameObject dialog = Scenes.Node("News", root);
+		GameObject dialog = Scenes.Node("NewsDialog", root, new Vector3(0, 0, -5));
 		UINewsDialog news = dialog.AddComponent<UINewsDialog>();
-		news.prevButton = Scenes.Node("Prev", dialog);
-		news.nextButton = Scenes.Node("Next", dialog);
-		news.okButton = Scenes.Node("Ok", dialog);
+		news.prevButton = Scenes.Button("Prev", dialog, "Prev", dialog, new Vector3(-8, -6, 0)).gameObject;
+		news.nextButton = Scenes.Button("Next", dialog, "Next", dialog, new Vector3(8, -6, 0)).gameObject;
+		news.okButton = Scenes.Button("Ok", dialog, "Confirm", dialog, new Vector3(0, -6, 0)).gameObject;
 		news.okButtonText = Scenes.Text("OkText", news.okButton);
 		news.waitTrail = Scenes.Node("Wait", dialog);
 		news.headline = Scenes.Text("Headline", dialog);
@@ -120,9 +125,9 @@ public static class Menus
 		controller.levelButtonPrefab = button;
 	}
 
-	static GameObject Tab(string name, GameObject parent)
+	static GameObject Tab(string name, GameObject parent, string message, Vector3 localPosition)
 	{
-		GameObject tab = Scenes.Node(name, parent);
+		GameObject tab = Scenes.Button(name, parent, message, parent, localPosition).gameObject;
 		tab.AddComponent<AudioSource>();
 		tab.AddComponent<AudioAction>();
 		return tab;
@@ -137,14 +142,22 @@ public static class Menus
 		shop.bankWaitDialog = Scenes.Node("BankWait", root);
 		shop.bankWaitText = Scenes.Text("BankWaitText", shop.bankWaitDialog);
 		shop.progressIndicator = Scenes.Node("Progress", shop.bankWaitDialog);
-		shop.backButton = Scenes.Node("Back", root);
-		shop.tab1 = Tab("Tab1", root);
-		shop.tab2 = Tab("Tab2", root);
-		shop.tab3 = Tab("Tab3", root);
+		shop.backButton = Scenes.Button("Back", root, "BackButtonTapped", root, new Vector3(-20, 12, 0)).gameObject;
+		shop.tab1 = Tab("Tab1", root, "ShowTab1", new Vector3(-8, 12, 0));
+		shop.tab2 = Tab("Tab2", root, "ShowTab2", new Vector3(0, 12, 0));
+		shop.tab3 = Tab("Tab3", root, "ShowTab3", new Vector3(8, 12, 0));
 		shop.newsletterButtonPrefab = Scenes.Node("Newsletter", root);
 		shop.flurryClipsButtonPrefab = Scenes.Prefab("FlurryClips");
 		shop.pageSwiper = root.AddComponent<PageSwiper>();
 		shop.pageSwiper.scrollingRoot = shop.itemsRoot;
+	}
+
+	static void Options()
+	{
+		GameObject root = Root("Options");
+		GameObject facebook = Scenes.Button("Facebook", root, "FacebookToggle", root, new Vector3(0, 4, 0)).gameObject;
+		facebook.AddComponent<TextMesh>();
+		root.AddComponent<OptionsController>().facebookOption = facebook;
 	}
 
 	static void FeatherSuit()
@@ -170,6 +183,7 @@ public static class Menus
 	{
 		GameObject root = Root("StoryIntro");
 		IntroController intro = root.AddComponent<IntroController>();
+		Scenes.Button("Next", root, "Next", root, new Vector3(20, -13, 0));
 		GameObject tram = Scenes.Node("CameraTram", root);
 		intro.camTram = tram.AddComponent<MultiTram>();
 		intro.camTram.otherTransforms = new List<Transform>();

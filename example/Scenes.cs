@@ -44,6 +44,7 @@ public static class Scenes
 		if (parent != null)
 		{
 			go.transform.parent = parent.transform;
+			go.transform.localPosition = Vector3.zero;
 		}
 		return go;
 	}
@@ -102,9 +103,10 @@ public static class Scenes
 	/// <summary>
 	/// A button that sends messageWhenTapped to receiver when its box is tapped through the UI camera.
 	/// </summary>
-	public static ButtonMessage Button(string name, GameObject parent, string message, GameObject receiver)
+	public static ButtonMessage Button(string name, GameObject parent, string message, GameObject receiver, Vector3 localPosition = default)
 	{
 		GameObject go = Visual(name, parent);
+		go.transform.localPosition = localPosition;
 		go.AddComponent<BoxCollider>();
 		ButtonMessage button = go.AddComponent<ButtonMessage>();
 		button.messageWhenTapped = message;
@@ -113,17 +115,24 @@ public static class Scenes
 	}
 
 	/// <summary>
-	/// Where a world point shows on the screen through the main camera (perspective).
+	/// Where a world point shows on the screen through the main camera.
 	/// </summary>
 	public static Vector2 ScreenPoint(Vector3 world)
 	{
-		Camera cam = Camera.main;
+		return ScreenPoint(world, Camera.main);
+	}
+
+	/// <summary>
+	/// Where a world point shows on the screen through a camera, perspective or orthographic (the UI camera).
+	/// </summary>
+	public static Vector2 ScreenPoint(Vector3 world, Camera cam)
+	{
 		Quaternion r = cam.transform.rotation;
 		Quaternion inverse = new Quaternion(-r.x, -r.y, -r.z, r.w);
 		Vector3 local = inverse * (world - cam.transform.position);
-		float tan = (float)Math.Tan(cam.fov * 0.5f * Math.PI / 180);
+		float halfHeight = cam.orthographic ? cam.orthographicSize : local.z * (float)Math.Tan(cam.fov * 0.5f * Math.PI / 180);
 		float aspect = (float)Screen.width / Screen.height;
-		return new Vector2((local.x / (local.z * tan * aspect) + 1) * 0.5f * Screen.width, (local.y / (local.z * tan) + 1) * 0.5f * Screen.height);
+		return new Vector2((local.x / (halfHeight * aspect) + 1) * 0.5f * Screen.width, (local.y / halfHeight + 1) * 0.5f * Screen.height);
 	}
 
 	// ---- the Director ----
@@ -154,15 +163,17 @@ public static class Scenes
 		director.loadBlinktext = Node("LoadText", director.loadScreenRoot);
 		director.shopItemDatabasePrefab = BuildShopDatabase();
 
+		// dialogs stand in front of the scene's other buttons
 		GameObject textDialog = Prefab("TextDialog");
+		textDialog.transform.position = new Vector3(0, 0, -5);
 		UITextDialog dialog = textDialog.AddComponent<UITextDialog>();
 		dialog.text = Text("Text", textDialog);
 		dialog.headline = Text("Headline", textDialog);
 		dialog.confirmButtonText = Text("ConfirmText", textDialog);
 		dialog.image = Visual("Image", textDialog);
 		dialog.maxCharsPerLine = 30;
-		Button("Confirm", textDialog, "Confirm", textDialog);
-		Button("Cancel", textDialog, "Cancel", textDialog);
+		Button("Confirm", textDialog, "Confirm", textDialog, new Vector3(2, -3, 0));
+		Button("Cancel", textDialog, "Cancel", textDialog, new Vector3(-2, -3, 0));
 		director.textDialogPrefab = dialog;
 
 		GameObject waitDialog = Prefab("WaitDialog");
@@ -237,6 +248,9 @@ public static class Scenes
 		pick.layer = 9;
 		pick.AddComponent<SphereCollider>().radius = 1f;
 		ball.character = Character(root);
+		// stiff enough that the ball is back to full size when growing ends, with a small bounce
+		ball.shrinkSpring.stiffness = 2000;
+		ball.shrinkSpring.damping = 0.7f;
 		ball.dropShadow = Visual("DropShadow", root).transform;
 		GameObject magnet = Node("FeatherMagnet", root);
 		Trigger<SphereCollider>(magnet, 1.5f);
@@ -284,9 +298,10 @@ public static class Scenes
 	{
 		GameObject root = Prefab("GameHUD");
 		GameHUDController hud = root.AddComponent<GameHUDController>();
-		hud.pauseButton = Button("PauseButton", root, "Pause", null).gameObject;
+		hud.pauseButton = Button("PauseButton", root, "Pause", null, new Vector3(6.5f, 4, 0)).gameObject;
 		hud.pauseButton.GetComponent<ButtonMessage>().receiverType = ButtonMessage.ReceiverType.StaticGameScript;
 		hud.pointsMeter = PointMeter(root, null);
+		hud.pointsMeter.speed = 1000;
 		hud.addPointsText = Text("AddPointsText", root);
 		hud.addPointsTextShadow = Text("AddPointsTextShadow", root);
 		return hud;
@@ -334,6 +349,7 @@ public static class Scenes
 	static GameObject BuildVictory()
 	{
 		GameObject root = Prefab("VictorySequence");
+		root.transform.position = new Vector3(0, 0, -5);
 		GameObject screen = Node("VictoryScreen", root);
 		screen.AddComponent<AudioSource>();
 		VictoryController victory = screen.AddComponent<VictoryController>();
@@ -362,20 +378,20 @@ public static class Scenes
 
 		GameObject buttons = Node("Buttons", screen);
 		buttons.AddComponent<ButtonMessage>();
-		Button("Next", buttons, "GotoNextLevel", null).receiverType = ButtonMessage.ReceiverType.StaticGameScript;
-		Button("Retry", buttons, "LoadCurrentLevel", null);
-		victory.twitterButton = Button("Twitter", buttons, "PostToTwitterPressed", screen).gameObject;
-		victory.gcButton = Button("GameCenter", buttons, "ShowGameCenterLeaderboardForCurrentLevel", null).gameObject;
-		victory.ofButton = Button("OpenFeint", buttons, "GameCenterPressed", screen).gameObject;
-		Button("Facebook", buttons, "PostToFacebookPressed", screen);
+		Button("Next", buttons, "GotoNextLevel", null, new Vector3(5, -3.5f, 0)).receiverType = ButtonMessage.ReceiverType.StaticGameScript;
+		Button("Retry", buttons, "LoadCurrentLevel", null, new Vector3(3, -3.5f, 0));
+		victory.twitterButton = Button("Twitter", buttons, "PostToTwitterPressed", screen, new Vector3(-5, -3.5f, 0)).gameObject;
+		victory.gcButton = Button("GameCenter", buttons, "ShowGameCenterLeaderboardForCurrentLevel", null, new Vector3(-1, -3.5f, 0)).gameObject;
+		victory.ofButton = Button("OpenFeint", buttons, "GameCenterPressed", screen, new Vector3(1, -3.5f, 0)).gameObject;
+		Button("Facebook", buttons, "PostToFacebookPressed", screen, new Vector3(-3, -3.5f, 0));
 		victory.buttonsRoot = buttons.transform;
 		victory.newHighScore = Visual("NewHighScore", screen);
 		victory.stars = new List<GameObject> { Visual("Star1", screen), Visual("Star2", screen), Visual("Star3", screen) };
 		victory.featherSound = Clip("Feather");
 		victory.allFeathersBonus = Clip("AllFeathers");
-		victory.shopDialog = Node("ShopDialog", screen);
+		victory.shopDialog = Node("ShopDialog", screen, new Vector3(0, 1.5f, 0));
 		victory.shopItem = ShopItem(victory.shopDialog);
-		Button("ShopAttractor", victory.shopDialog, "LoadShopForFeatuerdItem", screen);
+		Button("ShopAttractor", victory.shopDialog, "LoadShopForFeatuerdItem", screen, new Vector3(0, 0, -1));
 		return root;
 	}
 
@@ -397,6 +413,9 @@ public static class Scenes
 		cameraScript.tilt = 35;
 		cameraScript.fov = 60;
 		cameraScript.minDistance = 5;
+		cameraScript.shrinkDistance = 8;
+		cameraScript.shrinkFov = 50;
+		cameraScript.shrinkTilt = 35;
 
 		GameObject uiCamera = Node("UI Camera", null, new Vector3(0, 0, -10));
 		uiCamera.tag = "UICamera";
@@ -456,6 +475,9 @@ public static class Scenes
 		game.ballControlPrefab = BuildBallControl();
 		game.letterBoxPrefab = BuildLetterbox();
 		game.pauseMenuPrefab = Prefab("PauseMenu");
+		game.pauseMenuPrefab.transform.position = new Vector3(0, 0, -5);
+		Button("Resume", game.pauseMenuPrefab, "ExitPauseState", null, new Vector3(-1.5f, 0, 0)).receiverType = ButtonMessage.ReceiverType.StaticGameScript;
+		Button("Quit", game.pauseMenuPrefab, "QuitToMenu", null, new Vector3(1.5f, 0, 0)).receiverType = ButtonMessage.ReceiverType.StaticGameScript;
 		game.specialShotsMenuPrefab = Prefab("SpecialShotsMenu");
 		game.victorySequencePrefab = BuildVictory();
 		game.developerOverlayPrefab = Prefab("DeveloperOverlay");

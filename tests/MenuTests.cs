@@ -66,14 +66,21 @@ public class MenuTests
 		World.Fresh();
 		Persistence.EquipSkin("skin_dots");
 		World.Start();
-		EngineHost.Step(2, Host.Frame);
+		Assert.DoesNotContain("Exception", World.Printed(() => EngineHost.Step(300, Host.Frame)));
 		MainMenuController menu = World.Find<MainMenuController>();
 		Assert.Equal("skin_dots", menu.character.transform.GetChild(0).FindChild("Original007").renderer.material.name);
 		Assert.True(menu.openFeintButton.active);
 		Assert.False(menu.resetSign.active);
 		Assert.False(menu.gameCenterButton.active);
-		Assert.Contains("Web view: Facebook", World.Printed(() => menu.SendMessage("Facebook")));
-		Assert.Contains("Web view: Twitter", World.Printed(() => menu.SendMessage("Twitter")));
+		Assert.Contains("Web view: Facebook", World.Printed(() => World.Tap("Facebook")));
+		Assert.Contains("Web view: Twitter", World.Printed(() => World.Tap("Twitter")));
+		World.Goto(() => World.Tap("Play"), "StoryIntro");
+
+		AppConfig.ALLOW_RESET = true;
+		World.Goto(DirectorScript.Instance.LoadMainMenu, Scenes.MainMenu);
+		AppConfig.ALLOW_RESET = false;
+		World.Tap("Reset");
+		Assert.False(Persistence.HasIntroBeenSeen());
 	}
 
 	[Fact]
@@ -83,7 +90,7 @@ public class MenuTests
 		EngineHost.Step(2, Host.Frame);
 		MainMenuController menu = World.Find<MainMenuController>();
 		UINewsDialog dialog = menu.newsDialog;
-		menu.SendMessage("ShowNews");
+		World.Tap("News");
 		Assert.Equal("Looking for news!", dialog.headline.text);
 		EngineHost.Step(3, Host.Frame);
 
@@ -91,11 +98,14 @@ public class MenuTests
 		Assert.Equal("Golden Egg", dialog.headline.text);
 		Assert.True(dialog.prevButton.active);
 		Assert.False(dialog.nextButton.active);
-		dialog.SendMessage("Prev");
+		World.Tap("Prev");
 		Assert.Equal("New world", dialog.headline.text);
+		World.Tap("Next");
+		Assert.Equal("Golden Egg", dialog.headline.text);
+		World.Tap("Prev");
 		Assert.Equal("A new world of nine levels is", dialog.lines[0].text);
 		Assert.Equal("out now, with windmills, gears", dialog.lines[1].text);
-		Assert.Contains("OpenURL: http://www.game-homepage.example/news/1", World.Printed(() => dialog.SendMessage("Confirm")));
+		Assert.Contains("OpenURL: http://www.game-homepage.example/news/1", World.Printed(() => World.Tap("Ok")));
 		Assert.False(dialog.gameObject.active);
 
 		menu.SendMessage("ShowNews");
@@ -113,8 +123,7 @@ public class MenuTests
 		Assert.True(intro.pages[0].gameObject.active);
 		Assert.False(intro.pages[1].gameObject.active);
 
-		intro.SendMessage("Next");
-		EngineHost.Step(1, Host.Frame);
+		World.Tap("Next");
 		Assert.True(intro.pages[0].AtEnd);
 		intro.SendMessage("Next");
 		Assert.True(intro.pages[1].gameObject.active);
@@ -274,9 +283,9 @@ public class MenuTests
 		OptionsController options = World.Find<OptionsController>();
 		TextMesh label = options.facebookOption.GetComponent<TextMesh>();
 		Assert.Equal("Login to Facebook", label.text);
-		options.SendMessage("FacebookToggle");
+		World.Tap("Facebook");
 		Assert.Equal("Logout of Facebook", label.text);
-		options.SendMessage("FacebookToggle");
+		World.Tap("Facebook");
 		Assert.Equal("Login to Facebook", label.text);
 
 		string shown = World.Printed(() =>

@@ -94,10 +94,10 @@ public class PlayTests
 	public void PauseResumeQuitCameraResetOverviewAndShrink()
 	{
 		SinglePlayerLogic game = World.Play();
-		game.SendMessage("Pause");
+		World.Tap("PauseButton");
 		Assert.Equal(GameScript.GameState.Paused, game.State);
 		Assert.Equal(0, Time.timeScale);
-		game.SendMessage("ExitPauseState");
+		World.Tap("Resume");
 		Assert.Equal(GameScript.GameState.Playing, game.State);
 		Assert.Equal(1, Time.timeScale);
 
@@ -115,8 +115,15 @@ public class PlayTests
 		EngineHost.Step(90, Host.Frame);
 		Assert.True(camera.shrinkMode);
 		Assert.True(game.CurrentBall.transform.localScale.x < 0.7f);
+		Host.Shoot(game.CurrentBall, 60);
+		Assert.Equal(1, game.ShotsUsed);
+		Host.StopBall(game.CurrentBall);
+		EngineHost.Step(60, Host.Frame);
+		Assert.False(camera.shrinkMode);
+		Assert.Equal(1, game.CurrentBall.transform.localScale.x, 2);
 
-		World.Goto(game.QuitToMenu, "LevelSelect");
+		World.Tap("PauseButton");
+		World.Goto(() => World.Tap("Quit"), "LevelSelect");
 	}
 
 	[Fact]
@@ -145,7 +152,7 @@ public class PlayTests
 		Assert.Equal("Polka Dots", victory.shopItem.title.text);
 		Assert.Equal(5, Persistence.GetTimesLeftBeforeShopAttract());
 
-		World.Goto(game.GotoNextLevel, "A-BigDrop");
+		World.Goto(() => World.Tap("Next"), "A-BigDrop");
 	}
 
 	[Fact]
@@ -164,13 +171,16 @@ public class PlayTests
 		EngineHost.Step(2, Host.Frame);
 		Assert.True(Host.StepUntil(() => victory.buttonsRoot.gameObject.active));
 		FacebookAndroid.logout();
-		string posted = World.Printed(() => victory.SendMessage("PostToFacebookPressed"));
+		string posted = World.Printed(() => World.Tap("Facebook"));
 		Assert.True(FacebookAndroid.isSessionValid());
 		Assert.Contains("I just got 0 feathers and a score of 200 on level First Flight", posted);
-		posted = World.Printed(() => victory.SendMessage("PostToTwitterPressed"));
+		posted = World.Printed(() => World.Tap("Twitter"));
 		Assert.True(TwitterAndroid.isLoggedIn());
 		Assert.Contains("Twitter status: I just got 0 feathers and 200 points on level First Flight", posted);
 		FacebookAndroid.logout();
+		Assert.Contains("OpenFeint leaderboard " + AppConfig.GET_LEADERBOARD_ID(0), World.Printed(() => World.Tap("OpenFeint")));
+		World.Tap("Retry");
+		Assert.True(DirectorScript.Instance.DidRetry);
 	}
 
 	[Fact]

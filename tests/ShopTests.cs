@@ -21,7 +21,10 @@ public class ShopTests
 
 		skins[0].SendMessage("Tapped");
 		Assert.Equal("Buy item?", World.LastDialog().headline.text);
-		World.LastDialog().SendMessage("Confirm");
+		World.Tap("Cancel");
+		Assert.Equal(400, Persistence.GetMoney());
+		skins[0].SendMessage("Tapped");
+		World.Tap("Confirm");
 		Assert.Equal(250, Persistence.GetMoney());
 		Assert.True(Persistence.IsShopItemUnlocked("skin_dots"));
 		Assert.True(Persistence.IsSkinEquipped("skin_dots"));
@@ -39,14 +42,16 @@ public class ShopTests
 		Assert.Equal(new[] { "500 Coins", "2500 Coins" }, Items().ConvertAll(i => i.title.text).ToArray());
 
 		ShopController shop = World.Find<ShopController>();
-		shop.SendMessage("ShowTab2");
-		EngineHost.Step(2, Host.Frame);
+		World.Tap("Tab2");
 		UIShopItem power = Items().Find(i => i.title.text == "powershot");
 		power.SendMessage("Tapped");
 		World.LastDialog().SendMessage("Confirm");
 		Assert.Equal(150, Persistence.GetMoney());
 		Assert.Equal(1, Persistence.GetShopItemLevel("powershot", AppConfig.NUM_ITEM_LEVELS));
 		Assert.Equal("200", power.price.text);
+		World.Tap("Tab3");
+		EngineHost.Step(150, Host.Frame);
+		Assert.Equal(2, Items().Count);
 	}
 
 	[Fact]
@@ -72,12 +77,14 @@ public class ShopTests
 
 		shop.columns = 1;
 		shop.rows = 1;
-		shop.SendMessage("ShowTab1");
+		World.Tap("Tab1");
 		PageSwiper swiper = shop.pageSwiper;
 		Assert.Equal(3, swiper.numPages);
 		Host.Touch(TouchPhase.Began, new Vector2(400, 160));
 		Host.Touch(TouchPhase.Moved, new Vector2(250, 160));
 		Host.Touch(TouchPhase.Ended, new Vector2(250, 160));
 		Assert.Equal(1, swiper.Page);
+		World.Tap("Back");
+		Assert.True(Host.StepUntil(() => Application.loadedLevelName == Scenes.MainMenu));
 	}
 }

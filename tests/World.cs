@@ -91,6 +91,22 @@ static class World
 		return dialogs[dialogs.Length - 1];
 	}
 
+	/// <summary>
+	/// Taps the active button of that name where the UI camera shows it.
+	/// </summary>
+	public static void Tap(string button)
+	{
+		foreach (ButtonMessage b in (ButtonMessage[])UnityEngine.Object.FindObjectsOfType(typeof(ButtonMessage)))
+		{
+			if (b.gameObject.name == button)
+			{
+				Host.Tap(Scenes.ScreenPoint(b.transform.position, GameObject.FindWithTag("UICamera").GetComponent<Camera>()));
+				return;
+			}
+		}
+		Assert.Fail("no button " + button);
+	}
+
 	public static T Find<T>() where T : UnityEngine.Object
 	{
 		UnityEngine.Object[] found = UnityEngine.Object.FindObjectsOfType(typeof(T));
