@@ -74,7 +74,8 @@ public static class Menus
 		{
 			controller.tierDatabase.tiers.Add(new TierMenuDatabase.TierMenuInfo { title = tier.title });
 		}
-		controller.scrollingRoot = Scenes.Node("Scrolling", root).transform;
+		// Behind z 15, where the game moves its dialogs (+20 from the prefab's z -5).
+		controller.scrollingRoot = Scenes.Node("Scrolling", Scenes.Node("Sheets", root, new Vector3(0, 0, 20))).transform;
 		controller.tierNameText = Scenes.Text("TierName", root);
 		controller.sheetSize = 30;
 

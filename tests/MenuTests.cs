@@ -171,7 +171,7 @@ public class MenuTests
 		World.Goto(director.ShowTierSelect, "TierSelect");
 		UITextDialog dialog = World.Find<UITextDialog>();
 		Assert.Equal("Buy full version !", dialog.text.text);
-		Assert.Contains("market://details?id=" + AppConfig.MARKET_FULL_ID, World.Printed(() => dialog.SendMessage("Confirm")));
+		Assert.Contains("market://details?id=" + AppConfig.MARKET_FULL_ID, World.Printed(() => World.Tap("Confirm")));
 
 		TierSheet[] sheets = (TierSheet[])Object.FindObjectsOfType(typeof(TierSheet));
 		SwipeTo(1);
@@ -201,18 +201,20 @@ public class MenuTests
 		World.Goto(director.ShowTierSelect, "TierSelect");
 		TierSheet sheet = ((TierSheet[])Object.FindObjectsOfType(typeof(TierSheet)))[1];
 		SwipeTo(1);
+		EngineHost.Step(120, Host.Frame);
 
 		sheet.SendMessage("Tapped");
 		Assert.Equal("Not enough feathers !", World.Find<UITextDialog>().text.text);
+		World.Tap("Confirm");
 		Persistence.UpdateUnlockedFeathers(new List<int>(Range(1, 25)));
 		Persistence.SetFeatherSuitPartPending(false);
 		sheet.SendMessage("Tapped");
 		Assert.Equal("Get Coins", World.LastDialog().confirmButtonText.text);
+		World.Tap("Cancel");
 		Persistence.SetMoney(600);
 		sheet.SendMessage("Tapped");
-		UITextDialog buy = World.LastDialog();
-		Assert.Equal("Use 500 coins ?", buy.text.text);
-		buy.SendMessage("Confirm");
+		Assert.Equal("Use 500 coins ?", World.Find<UITextDialog>().text.text);
+		World.Tap("Confirm");
 		Assert.False(Persistence.IsTierLocked(1));
 		Assert.Equal(100, Persistence.GetMoney());
 		Assert.True(Host.StepUntil(() => Application.loadedLevelName == "LevelSelect"));
