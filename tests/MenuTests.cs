@@ -178,6 +178,7 @@ public class MenuTests
 		EngineHost.Step(2, Host.Frame);
 		sheets[1].SendMessage("Tapped");
 		Assert.Equal("World Locked", World.Find<UITextDialog>().headline.text);
+		Assert.Contains("market://details?id=" + AppConfig.MARKET_FULL_ID, World.Printed(() => World.Tap("Confirm")));
 		Assert.Equal("TierSelect", Application.loadedLevelName);
 	}
 
