@@ -40,7 +40,7 @@ public class BallAttractor : MonoBehaviour {
 			if (ball == null || ball.CurrentTeleportExit == null) {
 				// Only the direction is blended, so speed stays as it was. At pullFactor 0 the
 				// path is unchanged, at 1 it points straight at the centre.
-				bodyToSteer.velocity = Vector3.Lerp(orgDir, wantedDir, pullFactor) * orgVelMagnitude;
+				bodyToSteer.velocity = Vector3.Lerp(orgDir, wantedDir, pullFactor).normalized * orgVelMagnitude;
 			}
 			else {
 				// A ball that is teleporting is let go at once, and the beam is hidden.

@@ -92,8 +92,10 @@ public class BallBehavior : Replayable {
 			break;
 		case BallState.Rolling:
 			character.Close();
-			// Sleep tests wait for this delay so a ball just shot is not taken as stopped.
+			// Sleep tests wait for this delay so a ball just shot is not taken as stopped, and the
+			// still time of the last roll is forgotten.
 			sleepTestTimer = timeBeforeSleepTest;
+			timeStandingStill = 0.0f;
 			break;
 		case BallState.Rewinding:
 			character.Close ();

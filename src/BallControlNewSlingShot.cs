@@ -88,9 +88,11 @@ public class BallControlNewSlingShot : BallControl
             if (evt.fingerId != fingerId) return false;
 
             // If a shot started or the ball stopped being ready mid-drag, the drag is dropped
-            // without shooting or clearing the UI.
+            // without shooting, and the aim trail and rubber band are cleared.
             if (GameScript.Instance.ShotIsInProgress || !ball.IsReadyForShot)
             {
+                ClearDots();
+                SetUIActive(false);
                 dragging = false;
                 return false;
             }
@@ -218,8 +220,9 @@ public class BallControlNewSlingShot : BallControl
 
         foreach (RaycastHit hit in hits)
         {
-            // Only colliders tagged Wall stop the path; the nearest one within the length wins.
-            if (hit.collider.tag == "Wall" && hit.distance < minimumDistance)
+            // Only colliders tagged Wall stop the path; the nearest one within the length wins. A
+            // wall the sweep starts on (distance 0, as after each bounce) is passed over.
+            if (hit.collider.tag == "Wall" && hit.distance > 0f && hit.distance < minimumDistance)
             {
                 minimumHit = hit;
                 minimumDistance = hit.distance;
@@ -275,7 +278,7 @@ public class BallControlNewSlingShot : BallControl
 
                 // A sideways wobble, growing with the dot index, makes the trail wiggle like
                 // marching ants.
-                Vector3 arrowVelocity = new Vector3(segment.ray.direction.z, 0f, segment.ray.direction.x) * Mathf.Sin(d) * dotVariance * (dotIndex / 10f);
+                Vector3 arrowVelocity = new Vector3(segment.ray.direction.z, 0f, -segment.ray.direction.x) * Mathf.Sin(d) * dotVariance * (dotIndex / 10f);
                 Vector3 transVec = Vector3.Cross((segment.ray.direction + arrowVelocity).normalized, groundHit.normal);
                 Vector3 arr_dir_2 = Vector3.Cross(groundHit.normal, transVec);
 

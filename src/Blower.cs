@@ -47,8 +47,8 @@ public class Blower : MonoBehaviour
                 float idx = wings.yDegreesPerSecond / visualBlowSpeed;
                 audioSource.pitch = idx * 0.5f;
                 audioSource.volume = Mathf.Min(1.0f, idx * 2.0f);
-                // The sound stops only once the wings fall below a tenth of blow speed.
-                if (idx < 0.1f)
+                // The sound stops once the wings come within a tenth of blow speed of their idle speed.
+                if (idx - visualIdleSpeed / visualBlowSpeed < 0.1f)
                 {
                     audioSource.Stop();
                 }

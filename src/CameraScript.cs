@@ -358,7 +358,7 @@ public class CameraScript : MonoBehaviour
         // The orbit point is one unit ahead of the transform, so the derived distance is always 1.
         orbitPoint = t.position + t.rotation * Vector3.forward;
 
-        Vector3 v = interestOrbitPoint - t.position;
+        Vector3 v = orbitPoint - t.position;
 
         distance = (v).magnitude;
 

@@ -270,6 +270,7 @@ public class CharacterScript : MonoBehaviour
             else
             {
                 interestPoint = pendingLookat;
+                usePendingLookat = false;
             }
 
             lean = 0f;

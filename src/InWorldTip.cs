@@ -28,7 +28,7 @@ public class InWorldTip : MonoBehaviour {
 	}
 
 	void OnDialogClose() {
-		Object.DestroyObject(dialog);
+		Object.DestroyObject(dialog.gameObject);
 		dialog = null;
 		// Restores the game's own time scale rather than 1.
 		Time.timeScale = GameScript.Instance.gameTimeScale;

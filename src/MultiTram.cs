@@ -103,8 +103,9 @@ public class MultiTram : MonoBehaviour {
 			timer = lerpTime;
 			return;
 		}
-		// Asking for the current state is ignored, so a running move is not restarted.
-		if(newState != state) {
+		// Asking for the current state is ignored, so a running move is not restarted; so is a
+		// state this tram has no transform for.
+		if(newState != state && newState < states.Count) {
 			SetState(newState);
 		}
 	}
@@ -115,9 +116,7 @@ public class MultiTram : MonoBehaviour {
 		if(isIdle) {
 			// In auto mode the tram moves on to the next state as soon as it arrives.
 			if(auto) {
-				state = (state+1) % (otherTransforms.Count+1);
-				isIdle = false;
-				timer = 0;
+				SetState((state+1) % (otherTransforms.Count+1));
 			}
 		} else {		
 			if(lerpTime > 0) {	

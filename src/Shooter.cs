@@ -30,7 +30,7 @@ public class Shooter : MonoBehaviour {
 		// Runs from 1 down to 0, so the lerp moves from originalPos toward the destination.
 		float time = timer / travelTime;
 		
-		Vector3 pos = Vector3.Lerp(destinationTransform.position, originalPos, timer / travelTime);
+		Vector3 pos = Vector3.Lerp(destination != null ? destinationTransform.position : originalPos, originalPos, timer / travelTime);
 		
 		// The arc is zero at both ends and peaks at curving halfway.
 		float arcCurving = Mathf.Sin(time * Mathf.PI) * curving;

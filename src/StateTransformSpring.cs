@@ -97,10 +97,10 @@ public class StateTransformSpring : MonoBehaviour {
 	}
 	
 	void SetState(int index, bool animated) {
-		current = index;
 		if(index >= states.Count) {
 			return;
 		}
+		current = index;
 		TargetData data = states[index];
 		// Instant changes pass 1 instead of 0 as the spring's first value.
 		data.spring.Reset(animated?0:1, 1);

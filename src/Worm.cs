@@ -42,7 +42,7 @@ public class Worm : MonoBehaviour
 		timeToNextLook -= Time.deltaTime;
 		
 		// smooth rotate into look dir
-		wormRoot.rotation = Quaternion.RotateTowards(wormRoot.rotation, targetRotation, 10f);
+		wormRoot.rotation = Quaternion.RotateTowards(wormRoot.rotation, targetRotation, 600f * Time.deltaTime);
 	}
 
 	private void OnBump(Vector3 dir)

@@ -139,7 +139,7 @@ public class MechanismTests
 		attractor.SendMessage("OnTriggerStay", ball.collider);
 		EngineHost.Step(3, Host.Frame);
 		Assert.True(ball.rigidbody.velocity.x > 1);
-		Assert.InRange(ball.rigidbody.velocity.magnitude, 2, 4);
+		Assert.Equal(4, ball.rigidbody.velocity.magnitude, 2);
 		attractor.SendMessage("OnTriggerExit", ball.collider);
 
 		GameObject mud = Node("Mud", ball.transform.position);
@@ -151,6 +151,41 @@ public class MechanismTests
 		mud.SendMessage("OnTriggerExit", ball.collider);
 		EngineHost.Step(1, 0.02f);
 		Assert.Equal(4.5f, ball.rigidbody.velocity.x, 3);
+	}
+
+	[Fact]
+	public void TramsAndSpringsMoveFromTheirOwnPoseAndIgnoreStatesTheyLack()
+	{
+		World.Play();
+		GameObject tramObject = Node("Tram", new Vector3(100, 0, 0));
+		tramObject.active = false;
+		MultiTram tram = tramObject.AddComponent<MultiTram>();
+		tram.otherTransforms = new List<Transform> { Node("Stop", new Vector3(110, 0, 0)).transform };
+		tram.auto = true;
+		tramObject.active = true;
+		EngineHost.Step(10, Host.Frame);
+		Assert.InRange(tramObject.transform.position.x, 100, 112);
+
+		MultiTram still = Node("StillTram", Vector3.zero).AddComponent<MultiTram>();
+		StateTransformSpring door = Node("Door", Vector3.zero).AddComponent<StateTransformSpring>();
+		Assert.DoesNotContain("Error", World.Printed(() =>
+		{
+			still.OnAction(ActionType.State1);
+			door.SendMessage("OnAction", ActionType.State1);
+			EngineHost.Step(30, Host.Frame);
+		}));
+		Assert.Equal(0, door.current);
+
+		GameObject holder = Node("Holder", new Vector3(50, 0, 0));
+		GameObject sign = Scenes.Node("Sign", holder, new Vector3(1, 2, 0));
+		sign.active = false;
+		SpringMovementScript springIn = sign.AddComponent<SpringMovementScript>();
+		springIn.root = sign.transform;
+		springIn.startTranform = Scenes.Node("From", holder, new Vector3(0, -20, 0)).transform;
+		springIn.waitForAction = true;
+		sign.active = true;
+		EngineHost.Step(1, Host.Frame);
+		Assert.Equal(new Vector3(0, -20, 0), sign.transform.localPosition);
 	}
 
 	[Fact]
