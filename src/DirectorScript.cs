@@ -186,7 +186,7 @@ public class DirectorScript : MonoBehaviour {
 		int tzOffset = (int)(System.TimeZone.CurrentTimeZone.GetUtcOffset (System.DateTime.Now).Ticks / 10000000);
 		string tzDescription = System.TimeZone.CurrentTimeZone.StandardName;
 		
-		string url = string.Format ("http://api.game-service.example/egg_punch/register_apns_device?token={0}&bundle_id={1}&provisioning_type={2}&tz_offset={3}&tz_description={4}", deviceToken, bundleIdentifier, provisioningType, tzOffset, tzDescription);
+		string url = string.Format ("http://api.game-service.example/egg_punch/register_apns_device?token={0}&bundle_id={1}&provisioning_type={2}&tz_offset={3}&tz_description={4}", deviceToken, bundleIdentifier, provisioningType, tzOffset, WWW.EscapeURL (tzDescription));
 		Debug.Log ("Registering device with push server: " + deviceToken);
 		WWW www = new WWW (url);
 		yield return www;
@@ -212,6 +212,7 @@ public class DirectorScript : MonoBehaviour {
 				redirectUrl = (string)ht ["buy_url"];
 
 				if (forceRedirect) {
+					EtceteraAndroidManager.alertButtonClickedEvent -= redirectWindowButtonClicked;
 					EtceteraAndroidManager.alertButtonClickedEvent += redirectWindowButtonClicked;
 					if (canCancelRedirect) {
 						EtceteraAndroid.showAlert(redirectTitle, redirectMessage, "Redirect", "Cancel");
@@ -659,7 +660,8 @@ public class DirectorScript : MonoBehaviour {
 		yield return www;
 		
 		Debug.Log ("News loaded from server: " + www.text);
-		News.Update (www.text);
+		// A failed request keeps the news already stored.
+		News.Update (www.error == null ? www.text : PlayerPrefs.GetString (News.PLAYERPREFS_NEWS, string.Empty));
 	}
 	
 	public void LoadOptions () {

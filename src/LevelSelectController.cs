@@ -24,9 +24,9 @@ public class LevelSelectController : MonoBehaviour {
 			LevelButton instance = (LevelButton)Object.Instantiate(levelButtonPrefab);
 			instance.gameObject.SetActiveRecursively(true);
 
-			// Centres the grid on the origin, e.g. 4 rows give an offset of -1.5.
-			Vector2 buttonOffset = new Vector2((rows-1) * -0.5f, (columns-1) * -0.5f);
-			float x = (i % rows + buttonOffset.x) * buttonGridSize.x;
+			// Centres the grid on the origin, e.g. 4 columns give an offset of -1.5.
+			Vector2 buttonOffset = new Vector2((columns-1) * -0.5f, (rows-1) * -0.5f);
+			float x = (i % columns + buttonOffset.x) * buttonGridSize.x;
 			float y = (i / columns + buttonOffset.y) * buttonGridSize.y;
 			instance.transform.localPosition = new Vector3(x, y);
 			instance.Configure(tierIndex, i);

@@ -439,10 +439,10 @@ public class Persistence
 		{
 			if (!unlockedFeahers.Contains(id))
 			{
-				return false;
+				return true;
 			}
 		}
-		return true;
+		return false;
 	}
 	
 	public static void SetNewsLetterHasBeenSubscribed()
@@ -616,7 +616,8 @@ public class Persistence
 			PlayerPrefs.SetString(PREFS_EQUIPSKIN, hashtable[PREFS_EQUIPSKIN].ToString());
 			
 			// Store ownership of our items
-			var shopItemUnlocked = hashtable[PREFS_SHOPITEM_UNLOCKED] as ArrayList;
+			// An export made without a shop database has no item list.
+			var shopItemUnlocked = hashtable[PREFS_SHOPITEM_UNLOCKED] as ArrayList ?? new ArrayList();
 			foreach (string shopItemIdentifier in shopItemUnlocked)
 			{
 				PlayerPrefs.SetInt(shopItemIdentifier + PREFS_SHOPITEM_UNLOCKED, 1);

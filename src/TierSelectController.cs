@@ -111,8 +111,8 @@ public class TierSelectController : MonoBehaviour
             foreach (DataScript.TierInfo tierInfo in DataScript.Tiers)
             {
                 if (Persistence.IsTierLocked(count) && 
-                    Persistence.GetMoney() >= tierInfo.coinThreshold &&
-                    Persistence.GetTotalUnlockedFeathers() >= tierInfo.unlockThreshold)
+                    (Persistence.IsNewVersion || Persistence.GetMoney() >= tierInfo.coinThreshold) &&
+                    Persistence.GetTotalUnlockedFeathers() >= (Persistence.IsNewVersion ? tierInfo.unlockThresholdNew : tierInfo.unlockThreshold))
                 {
                     index = count;
                     break;

@@ -17,7 +17,7 @@ public class UICollectCoins : MonoBehaviour {
 	// Use this for initialization
 	void Start () {
 		collected = GameScript.Instance.MoneyEarned;
-		// Starts at -1 so the first step shows 0.
+		// Starts at -1 so the first step shows 0; until then 0 is shown too.
 		current = -1;
 		
 		UpdateUI();
@@ -51,7 +51,7 @@ public class UICollectCoins : MonoBehaviour {
 	}
 	
 	void UpdateUI() {
-		textCount.text = current.ToString();
+		textCount.text = Mathf.Max(0, current).ToString();
 		coin.SendMessage("Reset");
 	}
 }

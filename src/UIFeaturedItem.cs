@@ -61,7 +61,7 @@ public class UIFeaturedItem : MonoBehaviour
 			{
 				if (item.coins > mostExpensiveMatchingPrice)
 				{
-					firstMatchingIndex = lastMatchingIndex;
+					firstMatchingIndex = index;
 					mostExpensiveMatchingPrice = item.coins;
 				}
 				

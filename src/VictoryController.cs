@@ -234,6 +234,13 @@ public class VictoryController : MonoBehaviour {
 		}
 	}
 	
+	void OnDestroy() {
+		// A screen left while a login or post is pending no longer hears of it.
+		FacebookLoginUnsubscribe();
+		FacebookDialogUnsubscribe();
+		TwitterLoginUnsubscribe();
+	}
+	
 	// Facebook sharing
 	void PostToFacebookPressed() {
 		Debug.Log("Post to Facebook pressed");
@@ -269,6 +276,7 @@ public class VictoryController : MonoBehaviour {
 	/// Each outcome handler removes both events, so one login attempt posts at most once.
 	/// </summary>
 	void FacebookLoginSubscribe() {
+		FacebookLoginUnsubscribe();
 		FacebookAndroidManager.authDidSucceedEvent += FacebookLoggedIn;
 		FacebookAndroidManager.authDidFailEvent += FacebookLoginFailed;
 	}
@@ -292,6 +300,7 @@ public class VictoryController : MonoBehaviour {
 	/// Each of the three dialog outcomes unsubscribes all three events.
 	/// </summary>
 	void FacebookDialogSubscribe() {
+		FacebookDialogUnsubscribe();
 		FacebookAndroidManager.dialogDidSucceedEvent += FacebookDialogCompleted;
 		FacebookAndroidManager.dialogDidFailEvent += FacebookDialogFailed;
 		FacebookAndroidManager.dialogWasCancelledEvent += FacebookDialogDidntComplete;
@@ -353,6 +362,7 @@ public class VictoryController : MonoBehaviour {
 	}
 	
 	void TwitterLoginSubscribe() {
+		TwitterLoginUnsubscribe();
 		TwitterAndroidManager.loginDidSucceedEvent += TwitterLoggedIn;
 		TwitterAndroidManager.loginDidFailEvent += TwitterLoginFailed;
 	}

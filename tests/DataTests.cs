@@ -41,13 +41,14 @@ public class DataTests
 		Persistence.UpdateUnlockedFeathers(new List<int> { 2, 3, 4 });
 		Assert.Equal(4, Persistence.GetTotalUnlockedFeathers());
 		Assert.False(Persistence.IsNewFeatherSuitPartPending());
-		Assert.True(Persistence.AnyUniqueFeathersLeftInLevel(0, 1) == false);
+		Assert.True(Persistence.AnyUniqueFeathersLeftInLevel(0, 0));
 		List<int> more = new List<int>();
 		for (int i = 5; i <= 25; i++)
 		{
 			more.Add(i);
 		}
 		Persistence.UpdateUnlockedFeathers(more);
+		Assert.False(Persistence.AnyUniqueFeathersLeftInLevel(0, 0));
 		Assert.True(Persistence.IsNewFeatherSuitPartPending());
 		Assert.Equal(1, Persistence.GetNumFeatherSuitParts());
 

@@ -246,10 +246,23 @@ public class MenuTests
 		Assert.True(buttons["1"].scoreText.gameObject.active);
 		Assert.Equal("1200", buttons["1"].scoreText.text);
 		Assert.True(buttons["1"].stars[1].gameObject.active);
-		Assert.True(buttons["1"].feather.active);
+		Assert.False(buttons["1"].feather.active);
 		Assert.False(buttons["2"].padLock.active);
-		Assert.False(buttons["2"].feather.active);
+		Assert.True(buttons["2"].feather.active);
 		Assert.True(buttons["3"].padLock.active);
+
+		LevelSelectController grid = World.Find<LevelSelectController>();
+		grid.columns = 4;
+		grid.SendMessage("Start");
+		HashSet<Vector3> spots = new HashSet<Vector3>();
+		foreach (LevelButton b in (LevelButton[])Object.FindObjectsOfType(typeof(LevelButton)))
+		{
+			if (!buttons.ContainsValue(b))
+			{
+				spots.Add(b.transform.localPosition);
+			}
+		}
+		Assert.Equal(9, spots.Count);
 
 		buttons["3"].SendMessage("Tapped");
 		EngineHost.Step(60, Host.Frame);

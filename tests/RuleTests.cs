@@ -81,6 +81,9 @@ public class RuleTests
 		Assert.Equal(AppConfig.NUM_ITEM_LEVELS, Persistence.GetShopItemLevel("powershot", AppConfig.NUM_ITEM_LEVELS));
 		Assert.Equal(1, Persistence.GetShopItemLevel("holemagnet", AppConfig.NUM_ITEM_LEVELS));
 
+		Persistence.SetMoney(55);
+		Assert.True(Persistence.FromJson(Persistence.ToJson(null)));
+		Assert.Equal(55, Persistence.GetMoney());
 		Assert.False(Persistence.FromJson("{\"broken\": true}"));
 		Assert.Equal(0, Persistence.GetMoney());
 	}
