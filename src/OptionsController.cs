@@ -173,6 +173,7 @@ public class OptionsController : MonoBehaviour
 
     private void FacebookLoginSubscribe()
     {
+        FacebookLoginUnsubscribe();
         FacebookAndroidManager.authDidSucceedEvent += FacebookLoggedIn;
         FacebookAndroidManager.authDidFailEvent += FacebookLoginFailed;
     }
@@ -181,6 +182,12 @@ public class OptionsController : MonoBehaviour
     {
         FacebookAndroidManager.authDidSucceedEvent -= FacebookLoggedIn;
         FacebookAndroidManager.authDidFailEvent -= FacebookLoginFailed;
+    }
+
+    void OnDestroy()
+    {
+        // A screen left while a login is pending no longer hears of it.
+        FacebookLoginUnsubscribe();
     }
 
     private void FacebookLoggedIn()
