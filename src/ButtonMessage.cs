@@ -149,7 +149,7 @@ public class ButtonMessage : MonoBehaviour {
 	// Use this for initialization
 	void Start () {
 		elapsedAnimTime = ANIMTIME;
-		tapDistanceThreshold *= (float)Screen.width / 480f;
+		tapDistanceThreshold *= Screen.width / 480f;
 
 		if(useUICamera) {
 			cameraToUse = GameObject.FindGameObjectWithTag("UICamera").GetComponent<Camera>();

@@ -89,14 +89,14 @@ public class DirectorScript : MonoBehaviour {
 		// import-export
 		JsonMapper.RegisterExporter<Texture2D> ((obj, writer) => {
 			if (obj != null) {
-				writer.Write ((obj as UnityEngine.Object).name);
+				writer.Write (obj.name);
 			} else {
 				writer.Write (string.Empty);
 			}
 		});
 		JsonMapper.RegisterExporter<Material> ((obj, writer) => {
 			if (obj != null) {
-				writer.Write ((obj as UnityEngine.Object).name);
+				writer.Write (obj.name);
 			} else {
 				writer.Write (string.Empty);
 			}

@@ -33,7 +33,7 @@ public class GameHUDController : MonoBehaviour {
 		float orgAspect = 1.5f;
 		float aspect = 0f;
 		if (Screen.height > 0) {
-			aspect = (float)Screen.width / (float)Screen.height;
+			aspect = (float)Screen.width / Screen.height;
 		}
 		
 		if (aspect != 0f) {

@@ -15,7 +15,7 @@ public class LevelSetup : MonoBehaviour
 	
 	public int 		levelScheme;
 	
-	public int		PointsForGold = (int)2000;
+	public int		PointsForGold = 2000;
 
 	public int		PointsForSilver
 	{

@@ -503,7 +503,7 @@ public class SinglePlayerLogic : GameScript
 	public void RemovePoints( int p, string text, bool important ) {
 		// Floors at the current multiple of 1000. Example: 2150 - 200 gives max(1950, 2000) =
 		// 2000. At 1950 the same penalty gives 1750.
-		int min = ((int)PointsAsResource / 1000) * 1000;			
+		int min = (PointsAsResource / 1000) * 1000;			
 		PointsAsResource = Mathf.Max(  PointsAsResource - p, min  );
 		gameHUD.ShowPointsText(-p, text, important);
 	}

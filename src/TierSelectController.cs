@@ -151,7 +151,7 @@ public class TierSelectController : MonoBehaviour
 
         if (Screen.height > 0)
         {
-            currentAspect = (float)Screen.width / (float)Screen.height;
+            currentAspect = (float)Screen.width / Screen.height;
         }
 
         if(currentAspect != 0)

@@ -37,7 +37,7 @@ public class TotalMoney : MonoBehaviour
         {
             float needed = targetMoney - current;
             current += needed * Time.deltaTime * speed;
-            int intCurrent = (int)Mathf.RoundToInt(current);
+            int intCurrent = Mathf.RoundToInt(current);
             moneyTextMesh.text = intCurrent.ToString();
 
             if (intCurrent == targetMoney)

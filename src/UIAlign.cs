@@ -56,23 +56,23 @@ public class UIAlign : MonoBehaviour
             break;
 					
             case TextAnchor.UpperRight:		
-				CorrectObject(new Vector2((float)(Screen.width), (float)Screen.height));
+				CorrectObject(new Vector2(Screen.width, Screen.height));
             break;
 			
             case TextAnchor.LowerCenter:	
-				CorrectObject(new Vector2((float)(Screen.width / 2), 0.0f));
+				CorrectObject(new Vector2(Screen.width / 2, 0.0f));
             break;
 			
             case TextAnchor.UpperCenter:
-				CorrectObject(new Vector2((float)(Screen.width / 2), (float)Screen.height));
+				CorrectObject(new Vector2(Screen.width / 2, Screen.height));
             break;
 			
             case TextAnchor.MiddleLeft:	
-				CorrectObject(new Vector2(0.0f, (float)(Screen.height / 2)));
+				CorrectObject(new Vector2(0.0f, Screen.height / 2));
             break;
 			
             case TextAnchor.MiddleRight:	
-				CorrectObject(new Vector2((float)Screen.width, (float)(Screen.height / 2)));
+				CorrectObject(new Vector2(Screen.width, Screen.height / 2));
             break;
 			
             default:
