@@ -139,8 +139,7 @@ public class OptionsController : MonoBehaviour
     {
         TextMesh textMesh = facebookOption.GetComponent<TextMesh>();
         
-        bool isFacebookLoggedIn = false;
-        isFacebookLoggedIn = FacebookAndroid.isSessionValid();
+        bool isFacebookLoggedIn = FacebookAndroid.isSessionValid();
 
         if (isFacebookLoggedIn)
         {
@@ -154,8 +153,7 @@ public class OptionsController : MonoBehaviour
 
     void FacebookToggle()
     {
-        bool isFacebookLoggedIn = false;
-        isFacebookLoggedIn = FacebookAndroid.isSessionValid();
+        bool isFacebookLoggedIn = FacebookAndroid.isSessionValid();
 
         if (isFacebookLoggedIn)
         {

@@ -251,8 +251,7 @@ public class ReplayManager: MonoBehaviour
 
 			byte[] stateData = new byte[size];
 			data.Read (stateData, 0, size);
-			MemoryStream as2 = new MemoryStream(stateData);
-			snapshot.data = as2;
+			snapshot.data = new MemoryStream(stateData);
 		}
 	}
 }

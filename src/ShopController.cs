@@ -478,7 +478,6 @@ public class ShopController : MonoBehaviour
 			string title = "Egg Punch newsletter signup";
 			string message = "Please enter your email address:";
 			string placeholderText = String.Empty;
-			bool keyboardNumberPad = false;
 			
 			if (Application.platform == RuntimePlatform.Android)
 			{

@@ -246,8 +246,7 @@ public class VictoryController : MonoBehaviour {
 		Debug.Log("Post to Facebook pressed");
 		// Without a valid session, login events are subscribed before the login dialog opens;
 		// PostToFacebook then runs from FacebookLoggedIn.
-		bool loggedIn = false;
-		loggedIn = FacebookAndroid.isSessionValid();
+		bool loggedIn = FacebookAndroid.isSessionValid();
 		if(!loggedIn) {
 			FacebookLoginSubscribe();
 			FacebookAndroid.showLoginDialog();	
