@@ -309,7 +309,7 @@ public class BallBehavior : Replayable {
 			if (value) {
 				// Turning logic off moves the ball to layer 15 and makes it kinematic so replay
 				// playback can place it.
-				gameObject.layer = 8;
+				gameObject.layer = DirectorScript.BALL_LAYER;
 				rigidbody.WakeUp();
 			}
 			else {

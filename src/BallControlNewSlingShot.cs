@@ -203,7 +203,7 @@ public class BallControlNewSlingShot : BallControl
         if (dots.Count != prevDots)
         {
             // Pitch rises with dot count: 0 dots give 0.5, 5 dots give 1.0, and more go above it.
-            audio.pitch = 0.5f + (float)dots.Count / 5f * 0.5f;
+            audio.pitch = 0.5f + dots.Count / 5f * 0.5f;
             audio.Play();
         }
     }
@@ -280,9 +280,9 @@ public class BallControlNewSlingShot : BallControl
                 // marching ants.
                 Vector3 arrowVelocity = new Vector3(segment.ray.direction.z, 0f, -segment.ray.direction.x) * Mathf.Sin(d) * dotVariance * (dotIndex / 10f);
                 Vector3 transVec = Vector3.Cross((segment.ray.direction + arrowVelocity).normalized, groundHit.normal);
-                Vector3 arr_dir_2 = Vector3.Cross(groundHit.normal, transVec);
+                Vector3 arrowDirection = Vector3.Cross(groundHit.normal, transVec);
 
-                dot.transform.rotation = Quaternion.LookRotation(arr_dir_2, groundHit.normal);
+                dot.transform.rotation = Quaternion.LookRotation(arrowDirection, groundHit.normal);
                 dotIndex++;
             }
         }

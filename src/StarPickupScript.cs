@@ -36,7 +36,7 @@ public class StarPickupScript : MonoBehaviour {
 	// wait for the ball
     void OnTriggerEnter( Collider other ) {
 		// testing for the ball layer instead of the script.
-		if( other.gameObject.layer != 8 ) {
+		if( other.gameObject.layer != DirectorScript.BALL_LAYER ) {
 			return;
 		}
 		// A positive timeLeft means the pickup has already started, so a second contact does
